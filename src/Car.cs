@@ -181,9 +181,7 @@ public class Car : MonoBehaviour
                 targetAtTail = CollisionAtTail(collision.gameObject.transform, v3);
             }
             disableAuto = true;
-            // The own mass is passed as targetMess, so in the AI override the mass comparison is
-            // always equal and never skips fleeing.
-            OnCarCollision(new Vector3(v3.x, 1, v3.z), selfMess);
+            OnCarCollision(new Vector3(v3.x, 1, v3.z), targetMess);
             // Velocity is cleared so the impulse below alone decides the bounce.
             rb.velocity = Vector3.zero;
             if (atTail)

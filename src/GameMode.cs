@@ -1,0 +1,8 @@
+// 游戏模式
+public enum GameMode
+{
+    GameModeNormal,
+    //限时模式
+    GameModeArena1,
+    GameModeDeathMatch
+}

@@ -1,0 +1,9 @@
+// 游戏状态
+public enum GameState
+{
+    GameStateNone,
+    GameStateReadying,
+    GameStatePlaying,
+    GameStateResult,
+    GameStateRewardAd
+}
