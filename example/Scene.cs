@@ -186,7 +186,6 @@ public static class Scene
         uiManager.readyingUI = readying;
         uiManager.victoryUI = victory;
         uiManager.victoryCamera = victoryCamera;
-        uiManager.carsController = carsController;
 
         foreach (GameObject root in roots)
             if (root != prefabs && root != victoryCamera) root.SetActive(true);

@@ -18,14 +18,13 @@ public class UIManager : MonoSingleton<UIManager>
     public GameObject victoryUI;
     [Header("胜利相机")]
     public GameObject victoryCamera;
-    public CarsController carsController;
 
     void Update()
     {
         GameState state = GameManager.Instance.gameState;
         waitingUI.SetActive(state == GameState.GameStateNone);
         readyingUI.SetActive(state == GameState.GameStateReadying);
-        bool victory = state == GameState.GameStateResult && carsController.Victory();
+        bool victory = state == GameState.GameStateResult && GameManager.Instance.carsController.Victory();
         victoryUI.SetActive(victory);
         victoryCamera.SetActive(victory);
     }

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid }
     public enum NavMeshBuildSourceShape { Box }
 
     public struct NavMeshHit

@@ -21,7 +21,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object other ? this == other : o == null && IsNull(this); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name; }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)(Object)Engine.Copy((GameObject)(Object)original, null, null); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)(Object)Engine.Copy((GameObject)(Object)original, parent, null); }
@@ -94,7 +93,6 @@ namespace UnityEngine
         [NonSerialized] internal GameObject owner;
         public GameObject gameObject { get { return owner; } internal set { owner = value; } }
         public Transform transform { get { return owner.transform; } }
-        public string tag { get { return owner.tag; } }
         public bool CompareTag(string t) { return owner.CompareTag(t); }
         public T GetComponent<T>() where T : class { return owner.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : class { return transform.GetComponentInChildren<T>(); }
