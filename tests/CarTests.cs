@@ -12,9 +12,7 @@ public class CarTests : GameTest
     [Fact]
     public void AICarsWanderOnThePlatform()
     {
-        Start(0f);
-        Play();
-        Engine.Run(2f);
+        PlayWithAllCars();
         Vector3[] before = AIs.Select(a => a.transform.position).ToArray();
         Engine.Run(1f);
         for (int i = 0; i < AIs.Length; i++) {
@@ -26,9 +24,7 @@ public class CarTests : GameTest
     [Fact]
     public void AICarChasesWhenThreeOrFewerAreLeft()
     {
-        Start(0f);
-        Play();
-        Engine.Run(2f);
+        PlayWithAllCars();
         foreach (GameObject car in Cars.cars.Skip(3)) car.SetActive(false);
         Cars.cars.RemoveRange(3, Cars.cars.Count - 3);
         AICar ai = AIs[0];
@@ -90,9 +86,7 @@ public class CarTests : GameTest
     [Fact]
     public void FallingOffScoresTheKillerAndTheSeaRemovesTheCar()
     {
-        Start(0f);
-        Play();
-        Engine.Run(2f);
+        PlayWithAllCars();
         AICar victim = AIs[0];
         victim.scoreNumber = 2;
         KnockOff(victim, Player);
@@ -113,9 +107,7 @@ public class CarTests : GameTest
     [Fact]
     public void TimedModeKillShowsPlusOneWithoutGrowth()
     {
-        Start(0f);
-        Play(GameMode.GameModeArena1);
-        Engine.Run(2f);
+        PlayWithAllCars(GameMode.GameModeArena1);
         AICar victim = AIs[0];
         victim.scoreNumber = 2;
         KnockOff(victim, Player);
@@ -128,9 +120,7 @@ public class CarTests : GameTest
     [Fact]
     public void TimedModeRevivesWhileLivesLast()
     {
-        Start(0f);
-        Play(GameMode.GameModeArena1);
-        Engine.Run(2f);
+        PlayWithAllCars(GameMode.GameModeArena1);
         AICar ai = AIs[0];
         ai.leftLife = 2;
         KnockOff(ai, Player);

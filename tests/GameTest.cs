@@ -40,6 +40,14 @@ public abstract class GameTest
         Assert.Equal(GameState.GameStatePlaying, GameManager.Instance.gameState);
     }
 
+    // The player held at the centre, the round begun, every AI car in.
+    protected static void PlayWithAllCars(GameMode mode = GameMode.GameModeNormal)
+    {
+        Start(0f);
+        Play(mode);
+        Engine.Run(2f);
+    }
+
     protected static T Find<T>(string name) where T : class { return GameObject.Find(name).GetComponent<T>(); }
 
     protected static T Get<T>(object o, string field)

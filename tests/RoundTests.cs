@@ -78,9 +78,7 @@ public class RoundTests : GameTest
     [Fact]
     public void DebugVictorySendsEveryAICarOff()
     {
-        Start(0f);
-        Play();
-        Engine.Run(2f);
+        PlayWithAllCars();
         Cars.DebugVictory();
         Assert.All(AIs, ai => Assert.True(ai.GetWillDie()));
         Assert.False(Player.GetWillDie());
@@ -89,9 +87,7 @@ public class RoundTests : GameTest
     [Fact]
     public void WinningShowsTheVictoryScreenAndAnAd()
     {
-        Start(0f);
-        Play();
-        Engine.Run(2f);
+        PlayWithAllCars();
         Cars.DebugVictory();
         string printed = Printed(() => Engine.Run(1.5f));
         Assert.Single(Cars.cars);

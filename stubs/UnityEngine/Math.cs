@@ -133,10 +133,9 @@ namespace UnityEngine
     {
         static System.Random rng = new System.Random();
         public static void InitState(int seed) { rng = new System.Random(seed); }
-        public static float value { get { return (float)rng.NextDouble(); } }
         // The max is excluded for ints, as in Unity.
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        public static float Range(float min, float max) { return min + (max - min) * value; }
+        public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
         public static Vector3 insideUnitSphere {
             get {
                 while (true) {
