@@ -27,12 +27,11 @@ public class PlayerEvent : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     public Vector3 PositionWithEventData(PointerEventData eventData) {
         RectTransform localRect = null;
-        // Positions only resolve over a UI RectTransform. Elsewhere this returns zero, so the
-        // resulting delta equals the negated start point.
+        // Over no UI RectTransform, the position resolves on this panel's own rect.
         if (eventData.pointerEnter != null && (eventData.pointerEnter.transform as RectTransform) != null) {
             localRect = (eventData.pointerEnter.transform as RectTransform);
         } else {
-            return Vector3.zero;
+            localRect = transform as RectTransform;
         }
 
         Vector3 globalMousePos;

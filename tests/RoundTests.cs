@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -37,6 +38,11 @@ public class RoundTests : GameTest
         Engine.Run(0.5f);
         Assert.True(Player.transform.position.x < start.x - 2f && Player.transform.position.z < start.z - 2f);
         Assert.Equal(offset, Camera.main.transform.position - Player.transform.position);
+        // A drag that leaves every UI element still measures from where it began.
+        PlayerEvent touch = Find<PlayerEvent>("TouchPanel");
+        touch.OnBeginDrag(new PointerEventData { pointerEnter = touch.gameObject, position = new Vector2(1, -1) });
+        touch.OnDrag(new PointerEventData { position = new Vector2(1, 0) });
+        Assert.Equal(0f, Player.transform.rotation.eulerAngles.y, 2);
     }
 
     [Fact]
