@@ -186,14 +186,14 @@ public class AICar : Car
         infoGameObject.transform.localPosition = new Vector3(0f, (transform.localScale.x - 0.5f) * 2.8f, 0f);
     }
 
-    protected override void OnCarCollision(Vector3 collisionPoint, float targetMess)
+    protected override void OnCarCollision(Vector3 collisionPoint, float targetMass)
     {        
         //碰撞后不会走自动寻路
         navMeshAgent.speed = 0;
         navMeshAgent.acceleration = 0;
         navMeshAgent.angularSpeed = 0;
         navMeshAgent.enabled = false;
-        base.OnCarCollision(collisionPoint, targetMess);
+        base.OnCarCollision(collisionPoint, targetMass);
         //碰撞之后需要放弃目标
         target = null;
         if (carsController.CollisionEF(collisionPoint))
@@ -201,7 +201,7 @@ public class AICar : Car
             Destroy(Instantiate(collisionPrefab, collisionPoint, Quaternion.identity), 1f);
         }
         //车大不需要逃跑
-        if (rb.mass > targetMess)
+        if (rb.mass > targetMass)
         {
             return;
         }
@@ -233,10 +233,10 @@ public class AICar : Car
     //路径完成
     private bool pathComplete()
     {
-        float remainningDis = navMeshAgent.remainingDistance;
+        float remainingDistance = navMeshAgent.remainingDistance;
         // remainingDistance is Infinity while the path is still being computed, which must not
         // count as arrival.
-        if (remainningDis.Equals(Mathf.Infinity)) return false;
-        return navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete && remainningDis > 0 && remainningDis < 0.5;
+        if (remainingDistance.Equals(Mathf.Infinity)) return false;
+        return navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete && remainingDistance > 0 && remainingDistance < 0.5;
     }
 }

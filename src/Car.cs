@@ -168,31 +168,31 @@ public class Car : MonoBehaviour
             StopCoroutine("resumeAuto");
             lastCollisionCar = collision.gameObject;
             float yAngle = collision.gameObject.transform.localRotation.eulerAngles.y;
-            float targetMess = collision.gameObject.GetComponent<Rigidbody>().mass;
-            float selfMess = rb.mass;
+            float targetMass = collision.gameObject.GetComponent<Rigidbody>().mass;
+            float selfMass = rb.mass;
             bool atTail = false;//碰撞点是否落于自己车尾
             bool targetAtTail = false;//碰撞点是否落于对方车尾
-            Vector3 v3 = Vector3.zero;
+            Vector3 collisionPoint = Vector3.zero;
             if (collision.contacts.Length != 0)
             {
                 ContactPoint contact = collision.contacts[0];
-                v3 = contact.point;
-                atTail = CollisionAtTail(transform, v3);
-                targetAtTail = CollisionAtTail(collision.gameObject.transform, v3);
+                collisionPoint = contact.point;
+                atTail = CollisionAtTail(transform, collisionPoint);
+                targetAtTail = CollisionAtTail(collision.gameObject.transform, collisionPoint);
             }
             disableAuto = true;
-            OnCarCollision(new Vector3(v3.x, 1, v3.z), targetMess);
+            OnCarCollision(new Vector3(collisionPoint.x, 1, collisionPoint.z), targetMass);
             // Velocity is cleared so the impulse below alone decides the bounce.
             rb.velocity = Vector3.zero;
             if (atTail)
             {
                 //自己撞上对方，碰撞点落于自己车尾
-                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * (1.5f + (selfMess - 1)) * selfMess);
+                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * (1.5f + (selfMass - 1)) * selfMass);
                 rb.AddForce(force, ForceMode.Impulse);
             } 
             else if (targetAtTail) {
                 //对方撞上自己，碰撞点落于对方车尾
-                Vector3 force = Util.GetForceByAngles(180 + transform.rotation.eulerAngles.y, targetMess * collisionSpeed);
+                Vector3 force = Util.GetForceByAngles(180 + transform.rotation.eulerAngles.y, targetMass * collisionSpeed);
                 rb.AddForce(force, ForceMode.Impulse);
             }
             else
@@ -205,7 +205,7 @@ public class Car : MonoBehaviour
                 if (minAngle < offAngle || minAngle > 180f - offAngle) {
                     yAngle = Quaternion.LookRotation(new Vector3(transform.position.x - targetTransform.position.x, 0f, transform.position.z - targetTransform.position.z)).eulerAngles.y;
                 }
-                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * 1 * targetMess);
+                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * 1 * targetMass);
                 rb.AddForce(force, ForceMode.Impulse);
             }
             lastCollisionTime = System.DateTime.Now;
@@ -293,18 +293,18 @@ public class Car : MonoBehaviour
         //避免随机点与其他车太近
         for(int i = 0; i < 100; i ++) {
             targetRandomPoint = RandomPointFromNavMesh(transform.position, safePositionPadding);
-            bool jump = true;
-            foreach(GameObject game in carsController.cars) {
-                if (game == gameObject) {
+            bool farFromOthers = true;
+            foreach(GameObject otherCar in carsController.cars) {
+                if (otherCar == gameObject) {
                     continue;
                 }
-                Vector3 offsetVect = game.transform.position - targetRandomPoint;
+                Vector3 offsetVect = otherCar.transform.position - targetRandomPoint;
                 if (offsetVect.sqrMagnitude < 2){
-                    jump = false;
+                    farFromOthers = false;
                     break;
                 }
             }
-            if (jump) {
+            if (farFromOthers) {
                 break;
             }
         }
@@ -367,7 +367,7 @@ public class Car : MonoBehaviour
         return Vector3.zero;
     }
 
-    protected virtual void OnCarCollision(Vector3 collisionPoint, float targetMess)
+    protected virtual void OnCarCollision(Vector3 collisionPoint, float targetMass)
     {
 
     }

@@ -97,11 +97,11 @@ public class GameManager : MonoSingleton<GameManager>
 
     public void ChangePlayerCarSkin(bool next)
     {
-        carsController.playerCar.GetComponent<PlayerCar>().ChangePalyerCarSkin(next);
+        carsController.playerCar.GetComponent<PlayerCar>().ChangePlayerCarSkin(next);
     }
 
     public void ChangePlayerCarEmoji(bool next)
     {
-        carsController.playerCar.GetComponent<PlayerCar>().ChangePalyerEmojiSkin(next);
+        carsController.playerCar.GetComponent<PlayerCar>().ChangePlayerEmojiSkin(next);
     }
 }

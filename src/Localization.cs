@@ -5,7 +5,7 @@ using UnityEngine;
 public class Localization : Singleton<Localization> {
     public const string jsonpath = "data/language";
 
-    private List<LanguageData> LanguageDict;
+    private List<LanguageData> languageList;
     /// <summary>
     /// Resources paths leave out the file extension. The JSON must be an array of objects whose
     /// keys match the LanguageData fields.
@@ -13,16 +13,16 @@ public class Localization : Singleton<Localization> {
     public void loaddata() {
         //文件路径不带扩展名
         TextAsset jsondata = Resources.Load<TextAsset>(jsonpath);
-        LanguageDict = JsonMapper.ToObject<List<LanguageData>>(jsondata.text);
+        languageList = JsonMapper.ToObject<List<LanguageData>>(jsondata.text);
     }
 
     public string GetText(string id) {
         LanguageData data = null;
         // Linear scan; when ids repeat, the first match wins. loaddata must run first, or the list
         // is null.
-        for (int i = 0; i < LanguageDict.Count; i++) {
-            if (LanguageDict[i] != null && LanguageDict[i].id == id) {
-                data = LanguageDict[i];
+        for (int i = 0; i < languageList.Count; i++) {
+            if (languageList[i] != null && languageList[i].id == id) {
+                data = languageList[i];
                 break;
             }
         }

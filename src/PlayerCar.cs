@@ -25,8 +25,8 @@ public class PlayerCar : Car {
         safePositionPadding = 2f;
         // Horizontal distance that keeps the player centred for the camera's current pitch.
         // Example: pitch 60 and distance 40 give tan(30°)·40 ≈ 23.1.
-        float heitgh= Mathf.Tan((90 - ca.transform.rotation.eulerAngles.x) * Mathf.Deg2Rad) * cameraDistance;
-        ca.transform.position = new Vector3(transform.position.x, cameraDistance, transform.position.z - heitgh -cameraOffset) ;
+        float distanceZ= Mathf.Tan((90 - ca.transform.rotation.eulerAngles.x) * Mathf.Deg2Rad) * cameraDistance;
+        ca.transform.position = new Vector3(transform.position.x, cameraDistance, transform.position.z - distanceZ -cameraOffset) ;
         // The offset is captured once here, so LateUpdate keeps the same framing even if the
         // player moves later.
         offset=ca.transform.position-transform.position;  
@@ -90,8 +90,8 @@ public class PlayerCar : Car {
         hideTipCoroutine = StartCoroutine(DelayHiddenTip());
     }
 
-    protected override void OnCarCollision(Vector3 collisionPoint, float targetMess) {
-        base.OnCarCollision(collisionPoint, targetMess);
+    protected override void OnCarCollision(Vector3 collisionPoint, float targetMass) {
+        base.OnCarCollision(collisionPoint, targetMass);
         if (!SaveManager.Instance.disableShake) {
             Handheld.Vibrate();
         }
@@ -115,7 +115,7 @@ public class PlayerCar : Car {
     /// Skin levels are 1-based and wrap around. With 5 textures, next from 5 goes to 1 and previous
     /// from 1 goes to 5.
     /// </summary>
-    public void ChangePalyerEmojiSkin(bool next) {
+    public void ChangePlayerEmojiSkin(bool next) {
         int level = SaveManager.Instance.emojiSkin;
         if (next) {
             level++;
@@ -132,7 +132,7 @@ public class PlayerCar : Car {
         UpdateCarSkin();
     }
 
-    public void ChangePalyerCarSkin(bool next) {
+    public void ChangePlayerCarSkin(bool next) {
         int level = SaveManager.Instance.playerSkin;
         if (next) {
             level++;
@@ -166,14 +166,14 @@ public class PlayerCar : Car {
     private void UpdateCarSkin() {
         // The saved levels are 1-based, hence the -1. The same variable is reused for the face
         // level.
-        int emojiLevel = SaveManager.Instance.playerSkin - 1;
+        int skinIndex = SaveManager.Instance.playerSkin - 1;
         var skin = carModel.GetComponentInChildren<SkinnedMeshRenderer>();
         // Writing sharedMaterials changes the shared material itself, so every renderer using it
         // changes too.
-        skin.sharedMaterials[1].mainTexture = carBodyTextures[emojiLevel];//body
+        skin.sharedMaterials[1].mainTexture = carBodyTextures[skinIndex];//body
 
-        emojiLevel = SaveManager.Instance.emojiSkin - 1;
-        skin.sharedMaterials[0].mainTexture = carFaceTextures[emojiLevel];//face
+        skinIndex = SaveManager.Instance.emojiSkin - 1;
+        skin.sharedMaterials[0].mainTexture = carFaceTextures[skinIndex];//face
     }
 
     public override void DidDie() {
@@ -184,8 +184,8 @@ public class PlayerCar : Car {
             ca.transform.DORotate(new Vector3(rotateX, 0, 0), 1.5f).SetEase(Ease.InOutQuad);
             // Same framing formula as Start, here for a fixed pitch of 66 and height 35:
             // tan(24°)·35 ≈ 15.6.
-            float Z= Mathf.Tan((90 - rotateX) * Mathf.Deg2Rad) * finalHeight;
-            Vector3 position = new Vector3(0, finalHeight, -Z-cameraOffset);
+            float distanceZ= Mathf.Tan((90 - rotateX) * Mathf.Deg2Rad) * finalHeight;
+            Vector3 position = new Vector3(0, finalHeight, -distanceZ-cameraOffset);
             ca.transform.DOMove(position, 1.5f).SetEase(Ease.InOutQuad);
         }
     }

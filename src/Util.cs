@@ -19,11 +19,11 @@ public class Util  {
 
     //two angle get angle
     public static float GetMinAngleByAngles( float angleA, float angleB) {
-        float tag = Mathf.Abs(angleA - angleB);
-		if (tag > 180f) {
-            return 360f - tag;
+        float difference = Mathf.Abs(angleA - angleB);
+		if (difference > 180f) {
+            return 360f - difference;
 		}
-        return tag;
+        return difference;
     }
 
  

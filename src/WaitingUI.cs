@@ -44,7 +44,7 @@ public class WaitingUI : MonoBehaviour {
 
         Button playBtnClick = playBtn.GetComponent<Button>();
         Button skinLeftBtnClick = skinLeftBtn.GetComponent<Button>();
-        Button button = skinRightBtn.GetComponent<Button>();
+        Button skinRightBtnClick = skinRightBtn.GetComponent<Button>();
         Button shakeGameObjectBtn = shakeGameObject.GetComponent<Button>();
         InputField nameInputField = nameInput.GetComponent<InputField>();
 
@@ -55,7 +55,7 @@ public class WaitingUI : MonoBehaviour {
 
         //打开玩家皮肤
         skinLeftBtnClick.onClick.AddListener(() => { SkinAction(false); });
-        button.onClick.AddListener(() => { SkinAction(true); });
+        skinRightBtnClick.onClick.AddListener(() => { SkinAction(true); });
 
         emojiLeftBtn.GetComponent<Button>().onClick.AddListener(() => { EmojiAction(false); });
         emojiRightBtn.GetComponent<Button>().onClick.AddListener(() => { EmojiAction(true); });
