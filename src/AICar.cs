@@ -71,10 +71,9 @@ public class AICar : Car
         nameGameObject.GetComponent<TextMesh>().text = carInfoItem.Name;
         navMeshAgent = gameObject.GetComponent<NavMeshAgent>();
         //按概率有2条命
-        int leftLife = Random.Range(0, 100);
         // aiRevive is read as a probability: with 0.3, rolls 0..29 out of 0..99 give two lives,
         // the rest one.
-        this.leftLife = leftLife < GameConfig.aiRevive * 100 ? 2 : 1;
+        leftLife = Random.Range(0, 100) < GameConfig.aiRevive * 100 ? 2 : 1;
     }
 
     public override void BeginGame()

@@ -205,7 +205,7 @@ public class Car : MonoBehaviour
                 if (minAngle < offAngle || minAngle > 180f - offAngle) {
                     yAngle = Quaternion.LookRotation(new Vector3(transform.position.x - targetTransform.position.x, 0f, transform.position.z - targetTransform.position.z)).eulerAngles.y;
                 }
-                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * 1 * targetMass);
+                Vector3 force = Util.GetForceByAngles(yAngle, collisionSpeed * targetMass);
                 rb.AddForce(force, ForceMode.Impulse);
             }
             lastCollisionTime = System.DateTime.Now;
@@ -231,7 +231,7 @@ public class Car : MonoBehaviour
         Vector3 transformPosition = t.position;
         // Divides by the z offset, so a point straight to the side gives ±90°; only its distance
         // from the heading modulo 180 is used.
-        float tAngle = Mathf.Atan((collisionPoint.x - transformPosition.x)/(collisionPoint.z - transformPosition.z)) * 180.0f / 3.1415926f;
+        float tAngle = Mathf.Atan((collisionPoint.x - transformPosition.x)/(collisionPoint.z - transformPosition.z)) * Mathf.Rad2Deg;
         Quaternion dirQ = Quaternion.LookRotation(new Vector3(collisionPoint.x - transformPosition.x, 0f, collisionPoint.z - transformPosition.z));
         float offset = Mathf.Abs(dirQ.eulerAngles.y - t.rotation.eulerAngles.y);
         // The point is behind the car when its direction differs from the heading by more than 90°
@@ -277,10 +277,9 @@ public class Car : MonoBehaviour
         // died guards against a second trigger entry counting the same fall twice.
         if (other.CompareTag("OceanDie") && !died)
         {
-            GameObject dieParticle = diePrefab;
             // 死亡粒子
             died = true;
-            var die = Instantiate(dieParticle, new Vector3(transform.position.x, other.gameObject.transform.position.y + 0.1f, transform.position.z), Quaternion.identity);
+            var die = Instantiate(diePrefab, new Vector3(transform.position.x, other.gameObject.transform.position.y + 0.1f, transform.position.z), Quaternion.identity);
             Destroy(die, 2f);
             carsController.CarDie(gameObject);
         }
@@ -454,10 +453,9 @@ public class Car : MonoBehaviour
         carTailEF.GetComponentInChildren<TrailRenderer>().widthMultiplier = multiplierRate;
         // Counter-scales the collider height so it stays the same while the root grows.
         carCollider.transform.localScale = new Vector3(1f, 0.5f/scale, 1f);
-        Transform car_model = carModel.transform;
-        car_model.DOKill();
+        car_body.DOKill();
         Sequence sequence_scale = DOTween.Sequence();
-        sequence_scale.Append(car_model.DOScale(Vector3.one * 1.25f, 0.28f));
-        sequence_scale.Append(car_model.DOScale(Vector3.one, 0.18f));
+        sequence_scale.Append(car_body.DOScale(Vector3.one * 1.25f, 0.28f));
+        sequence_scale.Append(car_body.DOScale(Vector3.one, 0.18f));
     }
 }

@@ -135,10 +135,8 @@ public class CarsController : MonoBehaviour
             DateTime lastTime = collisionEFTime[collisionPoint];
             // The absolute gap between two timestamps; more than 500 ms since the last effect at
             // this point allows a new one.
-            TimeSpan timeSpan = new System.TimeSpan(nowTime.Ticks);
-            TimeSpan oldSpan = new System.TimeSpan(lastTime.Ticks);
-            TimeSpan spanSpan = timeSpan.Subtract(oldSpan).Duration();
-            if (spanSpan.TotalMilliseconds > 500)
+            TimeSpan gap = nowTime.Subtract(lastTime).Duration();
+            if (gap.TotalMilliseconds > 500)
             {
                 collisionEFTime[collisionPoint] = nowTime;
                 return true;

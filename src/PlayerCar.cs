@@ -156,7 +156,7 @@ public class PlayerCar : Car {
         }
         // Atan only covers -90..90 degrees; adding 180 when y is negative gives the full circle.
         // Example: (1,-1) gives -45+180 = 135.
-        float angle = Mathf.Atan(d.x / d.y) * 180 / Mathf.PI;
+        float angle = Mathf.Atan(d.x / d.y) * Mathf.Rad2Deg;
         if (d.y < 0) {
             angle += 180;
         }

@@ -12,8 +12,8 @@ public class Util  {
     public static Vector3 GetForceByAngles( float angles = 0f, float force = 0f) {
 		// Angle is measured from +Z toward +X, e.g. 90 degrees with force 10 gives (10, 0, 0).
 		float angle = angles * Mathf.Deg2Rad;
-        float x = (float)(force * Mathf.Sin(angle));
-        float z = (float)(force * Mathf.Cos(angle));
+        float x = force * Mathf.Sin(angle);
+        float z = force * Mathf.Cos(angle);
         return new Vector3(x, 0, z);
 	}
 
